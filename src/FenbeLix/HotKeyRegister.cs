@@ -26,7 +26,7 @@ namespace FenbeLix
 
 		public string Error = "";
 
-		[DllImport("user32.dll")]
+		[DllImport("user32.dll", SetLastError = true)]
 		private static extern bool RegisterHotKey(IntPtr hWnd, int id, int modifiers, Keys vk);
 
 		[DllImport("user32.dll")]
@@ -94,7 +94,7 @@ namespace FenbeLix
 				{
 					modifiers += 4;
 				}
-				else if (System.Text.RegularExpressions.Regex.IsMatch(key, "[0-9]"))
+				else if (System.Text.RegularExpressions.Regex.IsMatch(key, "^[0-9]$"))
 				{
 					// A bare digit needs the D prefix, so "5" maps to Keys.D5.
 					vk = (Keys)Enum.Parse(typeof(Keys), "D" + key.Trim());
