@@ -1,5 +1,4 @@
 using System;
-using System.Text;
 
 namespace FenbeLix
 {
@@ -15,7 +14,7 @@ namespace FenbeLix
         /// <returns></returns>
         public static byte[] GetBytes(string str)
         {
-            return Encoding.Default.GetBytes(str);
+            return BytesHelper.ToBin(str);
         }
 
         /// <summary>
