@@ -18,13 +18,10 @@ namespace FenbeLix
         public static System.Drawing.Image ToImage(this byte[] bin)
 		{
             // The bytes must hold an image format that GDI+ can decode, or FromStream throws.
-            using (var buf = new System.IO.MemoryStream(bin))
-            {
-                var img=System.Drawing.Image.FromStream(buf);
-                buf.Close();
-                buf.Dispose();
-                return img;
-            }
+            // GDI+ reads the stream for the image's whole lifetime, so it stays open.
+            var buf = new System.IO.MemoryStream(bin);
+            var img=System.Drawing.Image.FromStream(buf);
+            return img;
         }
 
         
@@ -69,10 +66,10 @@ namespace FenbeLix
         public static string Md5(this byte[] data,bool UPPER=false)
         {
             System.Security.Cryptography.MD5CryptoServiceProvider md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
-            string str = md5.ComputeHash(data).ToHex();
+            string str = md5.ComputeHash(data).ToHex().ToLower();
             if(UPPER)
             {
-                str.ToUpper();
+                str = str.ToUpper();
             }
             return str;
         }
@@ -101,11 +98,6 @@ namespace FenbeLix
 
             foreach (byte b in bytes)
             {
-                // Bytes 8 and 10 fail the check at once, before any sequence rule is applied.
-                if (b == (byte)8 || b == (byte)10)
-                {
-                    return false;
-                }
                 // A pending count means this byte must be a continuation byte, 10xxxxxx: 0xA9 &
                 // 0xC0 = 0x80 passes.
                 if (UTFCharExtraBytes > (short)0)
@@ -392,11 +384,11 @@ namespace FenbeLix
 
         public static short ToShort(this byte[] b)
         {
-            return BitConverter.ToInt16(Flip(b), 0);
+            return BitConverter.ToInt16(Flip(b.ToArray()), 0);
         }
         public static ushort ToUShort(this byte[] b)
         {
-            return BitConverter.ToUInt16(Flip(b), 0);
+            return BitConverter.ToUInt16(Flip(b.ToArray()), 0);
         }
         public static int ToInt(this byte[] bin, bool IsFlip = true)
 		{
@@ -421,7 +413,7 @@ namespace FenbeLix
         }
         public static long ToLong(this byte[] b)
         {
-            return BitConverter.ToInt64(Flip(b), 0);
+            return BitConverter.ToInt64(Flip(b.ToArray()), 0);
         }
 
         public static byte[] IP2Bin(string ipStr)
@@ -455,15 +447,15 @@ namespace FenbeLix
 
         public static ulong ToULong(this byte[] b)
         {
-            return BitConverter.ToUInt64(Flip(b), 0);
+            return BitConverter.ToUInt64(Flip(b.ToArray()), 0);
         }
         public static float ToFloat(this byte[] b)
         {
-            return BitConverter.ToSingle(Flip(b), 0);
+            return BitConverter.ToSingle(Flip(b.ToArray()), 0);
         }
         public static double ToDouble(this byte[] b)
         {
-            return BitConverter.ToDouble(Flip(b), 0);
+            return BitConverter.ToDouble(Flip(b.ToArray()), 0);
         }
         public static string ToStr(this byte[] b, Encoding encoding)
         {

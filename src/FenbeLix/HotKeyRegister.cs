@@ -94,7 +94,7 @@ namespace FenbeLix
 				{
 					modifiers += 4;
 				}
-				else if (System.Text.RegularExpressions.Regex.IsMatch(key, "^[0-9]$"))
+				else if (System.Text.RegularExpressions.Regex.IsMatch(key.Trim(), "^[0-9]$"))
 				{
 					// A bare digit needs the D prefix, so "5" maps to Keys.D5.
 					vk = (Keys)Enum.Parse(typeof(Keys), "D" + key.Trim());
@@ -114,12 +114,13 @@ namespace FenbeLix
 		/// <param name="callBack"></param>
 		public void UnRegist(IntPtr hWnd, HotKeyCallBackHanlder callBack)
 		{
-			// Only the first id bound to callBack is unregistered.
+			// Only the first id bound to callBack is unregistered, and dropped from the map.
 			foreach (KeyValuePair<int, HotKeyCallBackHanlder> it in keymap)
 			{
 				if (it.Value == callBack)
 				{
 					UnregisterHotKey(hWnd, it.Key);
+					keymap.Remove(it.Key);
 					break;
 				}
 			}

@@ -79,7 +79,7 @@ namespace FenbeLix
         /// <returns></returns>
         public bool SetValue(TKey key, TValue value)
         {
-            return maps.AddOrUpdate(key, value, (k, v) => { return value; }).Equals(value);
+            return Equals(maps.AddOrUpdate(key, value, (k, v) => { return value; }), value);
         }
 
 

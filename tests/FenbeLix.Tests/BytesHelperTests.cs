@@ -29,6 +29,7 @@ namespace FenbeLix.Tests
             byte[] bin = { 0, 0, 1, 0 };
             Assert.Equal(256, bin.ToInt());
             Assert.Equal(65536, bin.ToInt(false));
+            Assert.Equal((short)256, bin.ToShort());
             Assert.Equal(new byte[] { 0, 0, 1, 0 }, bin);
             Assert.Same(bin, bin.Flip());
             Assert.Equal(new byte[] { 0, 1, 0, 0 }, bin);
@@ -98,7 +99,7 @@ namespace FenbeLix.Tests
             byte[] chinese = Encoding.UTF8.GetBytes("中文");
             Assert.True(chinese.IsValidUTF8ByteArray());
             Assert.False(new byte[] { chinese[0], chinese[1] }.IsValidUTF8ByteArray());
-            Assert.False(new byte[] { 65, 10 }.IsValidUTF8ByteArray());
+            Assert.True(Encoding.UTF8.GetBytes("中\r\n文").IsValidUTF8ByteArray());
         }
 
         [Fact]

@@ -21,6 +21,7 @@ namespace FenbeLix.Tests
             Assert.Equal("b", Assert.Single(map.ToList()).Key);
             map.Clear();
             Assert.Empty(map.keys);
+            Assert.True(new Map<string, string>().SetValue("a", null));
         }
 
         [Fact]

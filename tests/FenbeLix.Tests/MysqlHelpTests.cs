@@ -57,6 +57,8 @@ namespace FenbeLix.Tests
             Assert.Equal(1, db.Where("age", 20).Count());
             Assert.Equal(2, db.Where("age", ">", 10).Count());
             Assert.Equal(1, db.Where("age is null").Count());
+            db.PK = "";
+            Assert.Equal(3, db.Count());
             Assert.Single(db.Limit(1).Select());
         }
 
@@ -78,6 +80,11 @@ namespace FenbeLix.Tests
             Assert.Equal(2, db.Count());
             Assert.True(db.ExecSql("update " + Table + " set age = 1 where id = 1"));
             Assert.False(db.ExecSql("update " + Table + " set age = 1 where id = 99"));
+
+            Assert.True(db.Insert(new JObject { ["name"] = null, ["age"] = null }));
+            Assert.True(db.Update(new JObject { ["id"] = 1, ["name"] = null }));
+            Assert.Equal(2, db.Where("name is null").Count());
+            Assert.Equal(2, db.Where("age is null").Count());
         }
 
         [Fact]

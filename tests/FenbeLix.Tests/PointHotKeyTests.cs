@@ -64,6 +64,8 @@ namespace FenbeLix.Tests
             Assert.Equal(1, calls);
 
             hotKeys.UnRegist(IntPtr.Zero, callBack);
+            hotKeys.Regist(IntPtr.Zero, "Ctrl+Alt+A", callBack);
+            hotKeys.UnRegist(IntPtr.Zero, callBack);
             Assert.True(hotKeys.Regist(IntPtr.Zero, (int)(HotKeyRegister.HotkeyModifiers.Control | HotKeyRegister.HotkeyModifiers.Alt), Keys.A, () => { }));
         }
 
@@ -77,7 +79,7 @@ namespace FenbeLix.Tests
 
             hotKeys.Error = "";
             hotKeys.Regist(IntPtr.Zero, "Ctrl+F5", () => { });
-            hotKeys.Regist(IntPtr.Zero, "Ctrl+5", () => { });
+            hotKeys.Regist(IntPtr.Zero, "Ctrl + 5", () => { });
             Assert.Equal("", hotKeys.Error);
             Assert.False(hotKeys.Regist(IntPtr.Zero, 2, Keys.D5, () => { }));
             Assert.False(hotKeys.Regist(IntPtr.Zero, 2, Keys.F5, () => { }));

@@ -115,9 +115,9 @@ namespace FenbeLix.Mysql
         private string MakeCountSql()
         {
             var sql = new StringBuilder();
-            sql.Append("select count(`");
-            sql.Append(this.PK);
-            sql.Append("`) ");
+            sql.Append("select count(");
+            sql.Append(this.PK == "" ? "*" : "`" + this.PK + "`");
+            sql.Append(") ");
             sql.Append(" from ");
             sql.Append(this.TableName);
             if (whereMap.Count > 0)
@@ -239,6 +239,7 @@ namespace FenbeLix.Mysql
                 }
                 else
                 {
+                    ClearArg();
                     throw new Exception("字段不在表:" + this.tablename + "中");
                 }
             }
@@ -455,7 +456,8 @@ namespace FenbeLix.Mysql
             var arr = new List<string>();
             foreach (var item in fields)
             {
-                arr.Add("'" + Escape(info.Value<string>(item.Between("`", "`"))) + "'");
+                string value = Escape(info.Value<string>(item.Between("`", "`")));
+                arr.Add(value == null ? "NULL" : "'" + value + "'");
             }
             sql.Append(string.Join(",", arr));
             sql.Append(") ");
@@ -482,7 +484,7 @@ namespace FenbeLix.Mysql
                 {
                     if (item.Key != PK)
                     {
-                        arr.Add("`" + item.Key + "` = '" + Escape(item.Value?.ToString()) + "'");
+                        arr.Add("`" + item.Key + "` = " + (item.Value?.Type == JTokenType.Null ? "NULL" : "'" + Escape(item.Value?.ToString()) + "'"));
                     }
                 }
             }
