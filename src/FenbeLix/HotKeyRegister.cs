@@ -79,20 +79,19 @@ namespace FenbeLix
 			Keys vk = Keys.None;
 			// "Ctrl+Alt+A" gives modifiers 3 and Keys.A. The last non-modifier token wins, and an
 			// unknown key name makes Enum.Parse throw.
-			string[] array = str.Split('+');
-			foreach (string key in array)
+			foreach (string key in str.Split('+'))
 			{
 				if (key.Trim() == "Ctrl")
 				{
-					modifiers += 2;
+					modifiers += (int)HotkeyModifiers.Control;
 				}
 				else if (key.Trim() == "Alt")
 				{
-					modifiers++;
+					modifiers += (int)HotkeyModifiers.Alt;
 				}
 				else if (key.Trim() == "Shift")
 				{
-					modifiers += 4;
+					modifiers += (int)HotkeyModifiers.Shift;
 				}
 				else if (System.Text.RegularExpressions.Regex.IsMatch(key.Trim(), "^[0-9]$"))
 				{
