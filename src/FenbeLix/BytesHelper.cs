@@ -20,8 +20,7 @@ namespace FenbeLix
             // The bytes must hold an image format that GDI+ can decode, or FromStream throws.
             // GDI+ reads the stream for the image's whole lifetime, so it stays open.
             var buf = new System.IO.MemoryStream(bin);
-            var img=System.Drawing.Image.FromStream(buf);
-            return img;
+            return System.Drawing.Image.FromStream(buf);
         }
 
         
@@ -76,16 +75,16 @@ namespace FenbeLix
 
 
 
-        private static byte UTF8CharacterMask1Byte = (byte)128;
-        private static byte Valid1Byte = (byte)0;  //0XXXXXXX
-        private static byte UTF8CharacterMask2Byte = (byte)224;
-        private static byte Valid2Byte = (byte)192;  //110XXXXX
-        private static byte UTF8CharacterMask3Byte = (byte)240;
-        private static byte Valid3Byte = (byte)224;  //1110XXXX
-        private static byte UTF8CharacterMask4Byte = (byte)248;
-        private static byte Valid4Byte = (byte)240;  //11110XXX
-        private static byte UTF8CharacterMaskForExtraByte = (byte)192;
-        private static byte ValidExtraByte = (byte)128;  //10XXXXXX
+        private static byte UTF8CharacterMask1Byte = 128;
+        private static byte Valid1Byte = 0;  //0XXXXXXX
+        private static byte UTF8CharacterMask2Byte = 224;
+        private static byte Valid2Byte = 192;  //110XXXXX
+        private static byte UTF8CharacterMask3Byte = 240;
+        private static byte Valid3Byte = 224;  //1110XXXX
+        private static byte UTF8CharacterMask4Byte = 248;
+        private static byte Valid4Byte = 240;  //11110XXX
+        private static byte UTF8CharacterMaskForExtraByte = 192;
+        private static byte ValidExtraByte = 128;  //10XXXXXX
 
         /// <summary>
         /// validates byte array to UTF8
@@ -94,13 +93,13 @@ namespace FenbeLix
         /// <returns></returns>
         public static bool IsValidUTF8ByteArray(this byte[] bytes)
         {
-            short UTFCharExtraBytes = (short)0;
+            short UTFCharExtraBytes = 0;
 
             foreach (byte b in bytes)
             {
                 // A pending count means this byte must be a continuation byte, 10xxxxxx: 0xA9 &
                 // 0xC0 = 0x80 passes.
-                if (UTFCharExtraBytes > (short)0)
+                if (UTFCharExtraBytes > 0)
                 {
                     UTFCharExtraBytes--;
                     if ((b & UTF8CharacterMaskForExtraByte) != ValidExtraByte)
@@ -117,17 +116,17 @@ namespace FenbeLix
                 // sequence, so one continuation byte must follow.
                 if ((b & UTF8CharacterMask2Byte) == Valid2Byte)
                 {
-                    UTFCharExtraBytes = (short)1;
+                    UTFCharExtraBytes = 1;
                     continue;
                 }
                 if ((b & UTF8CharacterMask3Byte) == Valid3Byte)
                 {
-                    UTFCharExtraBytes = (short)2;
+                    UTFCharExtraBytes = 2;
                     continue;
                 }
                 if ((b & UTF8CharacterMask4Byte) == Valid4Byte)
                 {
-                    UTFCharExtraBytes = (short)3;
+                    UTFCharExtraBytes = 3;
                     continue;
                 }
                 // Any other byte, such as a stray continuation byte like 0x80 or a lead like 0xF8,
@@ -136,7 +135,7 @@ namespace FenbeLix
             }
             // An empty array is valid. A sequence cut short at the end leaves the count above zero
             // and fails.
-            return UTFCharExtraBytes == (short)0;
+            return UTFCharExtraBytes == 0;
         }
 
 
