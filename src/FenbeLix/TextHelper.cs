@@ -45,11 +45,7 @@ namespace FenbeLix {
       List<KeyValuePair<string, string>> list = infos.ToList();
       // string.CompareTo is culture-sensitive, so the order depends on the current culture.
       list.Sort(delegate(KeyValuePair<string, string> l, KeyValuePair<string, string> r) {
-        string key = l.Key;
-        string key2 = r.Key;
-        if (key.Length > 0 && key2.Length > 0)
-          return key.CompareTo(key2);
-        return key.CompareTo(key2);
+        return l.Key.CompareTo(r.Key);
       });
       string s = "";
       foreach (KeyValuePair<string, string> item in list)
