@@ -265,7 +265,6 @@ namespace FenbeLix.Mysql
             List<string> ls;
             using (MySqlConnection con = new MySqlConnection(constr))
             {
-                ls = new List<string>();
                 if (!TableFieldMap.TryGetValue(this.tablename, out ls))
                 {
                     ls = new List<string>();
